@@ -245,7 +245,7 @@ public class Music
 
         foreach (MNote m in notes)
         {
-            if ((m.IsOn) && (m.Vel > 0))
+            if ((m.IsOn) && (m.Velocity > 0))
                 onenote.Add(m);
         }
         return onenote;

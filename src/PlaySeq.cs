@@ -79,7 +79,7 @@ public class PlaySeq
     {
         if (m.IsOn)
         {
-            am.KeyDown(m.Note, m.Vel);
+            am.KeyDown(m.Note, m.Velocity);
         }
         else
         {

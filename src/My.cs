@@ -1,11 +1,11 @@
 using UnityEngine;
 
-public class DebugLog
+public class My
 {
     /// <summary>
     /// text goes through string.Format, so a stray brace in it throws FormatException.
     /// </summary>
-    public static void Log( string text, params object[] args) {
+    public static void log( string text, params object[] args) {
         Debug.Log(string.Format(text, args));
     }
 

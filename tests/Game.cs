@@ -1,0 +1,36 @@
+using System.Text.RegularExpressions;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the player on a persistent folder of its own and types lines into it, as a user does;
+// Do returns what those lines printed.
+public sealed class Game
+{
+    static readonly string[] notename = { "C", "C#", "D", "D#", "E", "F", "F#", "G", "G#", "A", "A#", "B" };
+    static readonly StringWriter output = new StringWriter();
+    readonly Player player;
+    public readonly string dir;
+
+    public Game(string dir = null)
+    {
+        this.dir = dir ?? Directory.CreateTempSubdirectory().FullName;
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", this.dir);
+        Console.SetOut(output);
+        player = new Player();
+    }
+
+    public string Do(params string[] lines)
+    {
+        output.GetStringBuilder().Clear();
+        foreach (string line in lines) player.Run(line);
+        return output.ToString();
+    }
+
+    // the piano keys that sounded in what was printed
+    public static List<int> Heard(string printed)
+    {
+        return Regex.Matches(printed, @"audio: play ([A-G]#?)(\d) ")
+            .Select(m => Array.IndexOf(notename, m.Groups[1].Value) + (int.Parse(m.Groups[2].Value) + 1) * 12).ToList();
+    }
+}
