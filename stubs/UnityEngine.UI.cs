@@ -30,6 +30,14 @@ namespace UnityEngine.UI
     public class Button : MonoBehaviour
     {
         public UnityEvent onClick = new UnityEvent();
+
+        // listeners added at run time are not copied with the button
+        internal override Component Clone()
+        {
+            var b = (Button)base.Clone();
+            b.onClick = new UnityEvent();
+            return b;
+        }
     }
 
     public class Image : MonoBehaviour

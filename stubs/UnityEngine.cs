@@ -307,8 +307,8 @@ namespace UnityEngine
 
         public void Stop()
         {
+            if (playing) Console.WriteLine("audio: stop " + clip.name);
             playing = false;
-            Console.WriteLine("audio: stop " + clip.name);
         }
     }
 

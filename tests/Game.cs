@@ -27,6 +27,12 @@ public sealed class Game
         return output.ToString();
     }
 
+    // the on-screen keys that the screen shows
+    public static List<int> Keys(string screen)
+    {
+        return Regex.Matches(screen, @"Key\(Clone\) (\d+):").Select(m => int.Parse(m.Groups[1].Value)).Order().ToList();
+    }
+
     // the piano keys that sounded in what was printed
     public static List<int> Heard(string printed)
     {
