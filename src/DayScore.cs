@@ -14,9 +14,9 @@ public class DayScore {
 
     public DayScore() {
         int nlevels = 6;
-        int ngames = 5;
+        int ngames = 6;
 
-        // ndone has 5 entries, but only modes 0..2 have score arrays.
+        // ndone has an entry for every GameMode, but only modes 0..2 have score arrays.
         ndone = new int[ngames];
         scores0 = new float[nlevels];
         scores1 = new float[nlevels];

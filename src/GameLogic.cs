@@ -22,9 +22,10 @@ public class GameLogic : MonoBehaviour
 	// could make into a dictionary of IList's
 	private string[] gametips = {"Find the note in as few guesses as possible - this is a very hard/rare skill, don't expect instant results!",
 	                             "Replicate the sequence you hear, the first note is hilighted so you can easily start in the right place, on every wrong guess start again from the first note. A semitone is one note, black or white in either direction",
-	                             "Play the notes that make up the chord one after the other, all chords are the identical relative shape transposed across the piano keys. The Major is a base note, then 4 notes up, then 3 notes up, count the black notes too!",
+	                             "You will hear two notes, say how far apart they are with the two buttons, one semitone or the wider gap on the other button. A semitone is one note, black or white in either direction",
 	                             "You will hear two chords, play the root note of each chord, the first one is hilighted to show you the starting point.",
 	                             "Choose a song and start learning it by ear.",
+	                             "Play the notes that make up the chord one after the other, all chords are the identical relative shape transposed across the piano keys. The Major is a base note, then 4 notes up, then 3 notes up, count the black notes too!",
 	};
 
 	private int[] songlens = {5, 9};

@@ -344,6 +344,7 @@ public class LearnSeq
 
             case GameMode.Fast:
                 notes = Music.GenerateMNotes(2, gl.get_level(gl.get_gamemode()));
+                song = notes;
                 play_notes(notes);
                 match_only(notes);
                 // Fast mode always makes two notes, so indexes 0 and 1 exist.
