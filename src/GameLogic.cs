@@ -1153,13 +1153,13 @@ My.log("levels {0}",misc.level[0],misc.level[1],misc.level[2],misc.level[3]);
 
 	public void update_circles(List<MNote> list)
 	{
-		if ( gmode == GameMode.Chordseq) {
+		if ( gmode == GameMode.Chordseq && list.Count > 3) {
 			List<MNote> modified = new List<MNote>();
-			// Chord sequence mode shows only elements 0 and 3 of the list as circles, so the list
-			// must hold at least four notes.
+			// Chord sequence mode shows only elements 0 and 3 of the list as circles; the list that
+			// stop() has emptied clears them as in the other modes.
 			modified.Add(list[0]);
 			modified.Add(list[3]);
-			My.log("update_circles with fixed list {0} {1}", list[0].Played, list[2].Played);
+			My.log("update_circles with fixed list {0} {1}", list[0].Played, list[3].Played);
 			list = modified;
 		} else {
 			Debug.Log("Update circles with normal list");

@@ -27,6 +27,20 @@ public sealed class Game
         return output.ToString();
     }
 
+    // answers n rounds, each with the keys answer gives for the notes heard; returns what the last printed
+    public string Rounds(int n, string heard, Func<List<int>, IEnumerable<int>> answer)
+    {
+        for (int i = 0; i < n; i++) {
+            Do(Press(answer(Heard(heard))));
+            heard = Do("wait 6");
+        }
+        return heard;
+    }
+
+    public static string[] Press(IEnumerable<int> keys) => keys.Select(k => "key " + k).ToArray();
+
+    public static int Count(string screen, string text) => screen.Split(text).Length - 1;
+
     // the on-screen keys that the screen shows
     public static List<int> Keys(string screen)
     {
