@@ -39,11 +39,6 @@ namespace UnityEngine
 
         public static void Destroy(Object o)
         {
-            if (o is Component c) {
-                c.gameObject.components.Remove(c);
-                c.destroyed = true;
-                return;
-            }
             var go = (GameObject)o;
             go.transform.SetParent(null);
             go.Remove();
