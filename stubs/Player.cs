@@ -93,7 +93,7 @@ public class Player
         Add(name, parent, typeof(TMP_Dropdown)).GetComponent<TMP_Dropdown>().AddOptions(options.ToList());
     }
 
-    void Button(string name, Transform parent, string label)
+    void LabelledButton(string name, Transform parent, string label)
     {
         Make(name + " text", Add(name, parent, typeof(Button)).transform, typeof(TMP_Text)).GetComponent<TMP_Text>().text = label;
     }
@@ -113,9 +113,9 @@ public class Player
         Text("currentmode", keyboard);
         Text("uptotext", keyboard);
         Text("repeat", keyboard);
-        Button("button_uplevel", keyboard, "Level Up");
-        Button("button_downlevel", keyboard, "Level Down");
-        Button("b_next", keyboard, "Next");
+        LabelledButton("button_uplevel", keyboard, "Level Up");
+        LabelledButton("button_downlevel", keyboard, "Level Down");
+        LabelledButton("b_next", keyboard, "Next");
         Dropdown("songpart", keyboard);
         Dropdown("but_songlen", keyboard, "5 notes", "9 notes");
         Dropdown("but_repeat", keyboard, "No repeats", "Repeat 2", "Repeat 3", "Repeat 4");
