@@ -41,7 +41,7 @@ namespace UnityEngine
         {
             var go = (GameObject)o;
             go.transform.SetParent(null);
-            go.Remove();
+            go.Remove(true);
         }
 
         public static Object FindObjectOfType(Type type)
@@ -131,11 +131,12 @@ namespace UnityEngine
             return copy;
         }
 
-        internal void Remove()
+        // takes it and its children out of the scene; a prefab is taken out but not destroyed
+        internal void Remove(bool destroy)
         {
-            destroyed = true;
+            destroyed = destroy;
             all.Remove(this);
-            foreach (Transform child in transform.children) child.gameObject.Remove();
+            foreach (Transform child in transform.children) child.gameObject.Remove(destroy);
         }
     }
 
@@ -314,7 +315,7 @@ namespace UnityEngine
         internal static void Register(string path, Object asset)
         {
             assets[path] = asset;
-            if (asset is GameObject go) go.Remove();
+            if (asset is GameObject go) go.Remove(false);
         }
 
         public static Object Load(string path) => assets.TryGetValue(path, out Object o) ? o : null;
