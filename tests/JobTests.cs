@@ -73,14 +73,15 @@ public class GameJobTests
     }
 
     [Fact]
-    public void A_chord_sequence_asks_for_the_root_of_each_chord_and_ends_on_the_menu()
+    public void A_chord_sequence_asks_for_the_root_of_each_chord_and_keeps_its_score_for_today()
     {
         var game = new Game();
         string heard = game.Do("start_chordseq", "button_tip_close", "wait 3");
         Assert.Equal(6, Game.Heard(heard).Count);
         game.Rounds(8, heard, notes => new[] { notes[0], notes[3] });
         Assert.Contains("scoretext: Score 100%", game.Do("show"));
-        Assert.Contains("blevel3: Lvl 0 - 0%", game.Do("button_score_ok", "show"));
+        Assert.Contains("GraphTitle: Progress: Chord Seq: 2 Chords", game.Do("button_score_ok", "show"));
+        Assert.Contains("blevel3: Lvl 0 - 100%", new Game(game.dir).Do("show"));
     }
 
     // a game of 8 fast answers, the first ones wrong; returns the screens shown after each answer
