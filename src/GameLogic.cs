@@ -392,9 +392,8 @@ public class GameLogic : MonoBehaviour
 
 		// Strictly greater than 90, so a score of exactly 90 does not unlock.
 		if (score > 90) {
-			// Unlocking is capped at index 3, so levels beyond the fourth are never unlocked this
-			// way.
-			if (levelno+1 < 4) {
+			// Unlocking stops at the mode's last level.
+			if (levelno+1 < get_levels(gmode).Count) {
 			if ( misc.best_level[modeno] < levelno + 1) {
 				misc.best_level[modeno] = levelno + 1;
 			};
@@ -920,6 +919,7 @@ My.log("levels {0}",misc.level[0],misc.level[1],misc.level[2],misc.level[3]);
 				d.scores0 = y.scores0;
 				d.scores1 = y.scores1;
 				d.scores2 = y.scores2;
+				d.scores3 = y.scores3;
 				d.ndone = y.ndone;
 				My.log("Updated current day");
 				found = true;

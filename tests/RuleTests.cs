@@ -16,6 +16,18 @@ public class RuleTests
     }
 
     [Fact]
+    public void A_score_over_90_unlocks_up_to_the_modes_last_level()
+    {
+        var game = new Game();
+        game.Rounds(6, game.Do("start_seq", "button_tip_close", "select level 3", "start_seq", "wait 4"), notes => notes);
+        Assert.Contains("scoretext: Score 100% / Level Unlocked!", game.Do("show"));
+        string screen = game.Do("button_score_ok", "button_graph_ok", "level_up", "show");
+        Assert.Contains("currentmode: Seq: 1-4 semitones", screen);
+        game.Rounds(6, game.Do("wait 4"), notes => notes);
+        Assert.Contains("scoretext: Score 100%\n", game.Do("show"));
+    }
+
+    [Fact]
     public void Wrong_notes_never_end_a_song()
     {
         var game = new Game();
