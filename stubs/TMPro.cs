@@ -19,7 +19,14 @@ namespace TMPro
             public string text;
         }
 
-        public int value;
+        int selected;
+
+        // as the real one does, the value stays within the options
+        public int value
+        {
+            get { return selected; }
+            set { selected = options.Count == 0 ? value : System.Math.Clamp(value, 0, options.Count - 1); }
+        }
         public List<OptionData> options = new List<OptionData>();
 
         public void AddOptions(List<string> names)
