@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 
 public class Player
 {
-    static readonly string[] notename = { "C", "C#", "D", "D#", "E", "F", "F#", "G", "G#", "A", "A#", "B" };
+    public static readonly string[] notename = { "C", "C#", "D", "D#", "E", "F", "F#", "G", "G#", "A", "A#", "B" };
 
     // the method the scene wires to each dropdown
     static readonly Dictionary<string, string> dropdown_calls = new Dictionary<string, string> {

@@ -7,7 +7,6 @@ using Xunit;
 // Do returns what those lines printed.
 public sealed class Game
 {
-    static readonly string[] notename = { "C", "C#", "D", "D#", "E", "F", "F#", "G", "G#", "A", "A#", "B" };
     static readonly StringWriter output = new StringWriter();
     readonly Player player;
     public readonly string dir;
@@ -51,6 +50,6 @@ public sealed class Game
     public static List<int> Heard(string printed)
     {
         return Regex.Matches(printed, @"audio: play ([A-G]#?)(\d) ")
-            .Select(m => Array.IndexOf(notename, m.Groups[1].Value) + (int.Parse(m.Groups[2].Value) + 1) * 12).ToList();
+            .Select(m => Array.IndexOf(Player.notename, m.Groups[1].Value) + (int.Parse(m.Groups[2].Value) + 1) * 12).ToList();
     }
 }
