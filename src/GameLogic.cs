@@ -319,6 +319,8 @@ public class GameLogic : MonoBehaviour
 	        // destination.
 	        songs = Music.ReadSongs(destinationPath);
 	        setup_songs();
+	        but_songlist.ClearOptions();
+	        but_songlist.AddOptions(songs);
 	}
 	
 	// Function that'll save the file, given the path we have decided on and file contents.
@@ -347,7 +349,8 @@ public class GameLogic : MonoBehaviour
 		fastyes.gameObject.SetActive(false);
 		
 		but_songlist.ClearOptions();
-		// On the web path songs may still be unset here because the download has not finished.
+		// On the web path songs may still be unset here; ReadFileFromWeb fills it again when the
+		// download has finished.
 		but_songlist.AddOptions(songs);
 
 		tipcanvas.SetActive(false);
@@ -754,12 +757,6 @@ My.log("levels {0}",misc.level[0],misc.level[1],misc.level[2],misc.level[3]);
 	public void set_level(GameMode gmode, int lvl)
 	{
 		My.log("Saving mode level {0}", lvl);
-		// In the extended sequence mode the requested level is stored one lower than given, so
-		// callers passing a dropdown index or levelno+1 get a shifted result while is_nextlevel is
-		// set.
-		if ( is_nextlevel) {
-			lvl--;
-		}
 		misc.level[(int) gmode] = lvl;
 		save_misc();
 	}

@@ -60,6 +60,7 @@ public class GameJobTests
         Assert.Contains("uptotext: 6/6", screen);
         Assert.Contains("scoretext: Score 94% / Level Unlocked!", screen);
         Assert.InRange(Game.Heard(game.Do("button_score_ok", "button_graph_ok", "start_seq2", "wait 4")).Count, 3, 4);
+        Assert.Contains("currentmode: Seq: 2 semitone gaps", game.Do("level_up", "show"));
     }
 
     [Fact]
