@@ -105,6 +105,7 @@ public class LearnSeq
         }
 
         My.log("Score is {0} wrongnotes is {1}, count is {2} ", score, wrongnotes, len);
+        ismatching = false;
         gl.delay_seq(SeqState.LearnDone, 0.3f);
     }
 
@@ -208,6 +209,7 @@ public class LearnSeq
         if (gl.lockout)
         {
             gl.show_msg("Wait!", "Wait please");
+            return;
         }
 
         update_list(learning);

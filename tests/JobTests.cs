@@ -173,7 +173,7 @@ public class GameJobTests
         var game = new Game();
         List<int> notes = Game.Heard(game.Do("start_fast", "button_tip_close", "wait 3"));
         Assert.Equal(notes, Game.Heard(game.Do("button_replay", "wait 2")));
-        string screen = game.Do("button_next", "wait 0.5", "show");
+        string screen = game.Do(Game.Press(notes).Prepend("button_next").Append("wait 0.5").Append("show").ToArray());
         Assert.Contains("score2text: Score 0%", screen);
         Assert.Contains("uptotext: 1/8", game.Do("wait 1", "show"));
     }
