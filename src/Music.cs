@@ -156,6 +156,8 @@ public class Music
  
         do
         {
+            notes.Clear();
+            last = 0;
             while (notes.Count < maxlen)
             {
                 int diff = maxgap > mingap ? rr.Next(mingap, maxgap + 1) : mingap;
