@@ -123,7 +123,6 @@ public class Music
         rr.Next(-1,2); // start direction
 
         List<int> notes = new List<int>();
-        int maxlen = maxLen;
         int mingap, maxgap;
 
         My.log("Generate Notes level={0}", level);
@@ -158,7 +157,7 @@ public class Music
         {
             notes.Clear();
             last = 0;
-            while (notes.Count < maxlen)
+            while (notes.Count < maxLen)
             {
                 int diff = maxgap > mingap ? rr.Next(mingap, maxgap + 1) : mingap;
 
@@ -221,8 +220,7 @@ public class Music
         int delay = 3;
         foreach (int knote in justnotes)
         {
-            int mva;
-            mva = 48;
+            int mva = 48;
             notes.Add(new MNote(0, knote + mva, 100, true));
         }
 
@@ -230,8 +228,7 @@ public class Music
         notes.Add(new MNote(delay * 200, 0, 0, false));
         foreach (int knote in justnotes)
         {
-            int mva;
-            mva = 48;
+            int mva = 48;
             notes.Add(new MNote(0, knote + mva, 0, false));
         }
 
@@ -382,12 +379,12 @@ public class Music
 
                         if (w1 == "Tempo")
                         {
-                            currenttempo = (int)Int32.Parse(splits[1]);
+                            currenttempo = Int32.Parse(splits[1]);
                             continue;
 
                         }
 
-                        int delta = (int)Int32.Parse(splits[1]);
+                        int delta = Int32.Parse(splits[1]);
                         if (delta != 0)
                         {
                             // A nonzero delta is kept as its own pitch-0 delay entry before the
