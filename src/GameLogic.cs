@@ -399,9 +399,8 @@ public class GameLogic : MonoBehaviour
 			if (levelno+1 < get_levels(gmode).Count) {
 			if ( misc.best_level[modeno] < levelno + 1) {
 				misc.best_level[modeno] = levelno + 1;
-			};
+			}
 
-			misc.level[modeno] = misc.level[modeno];
 			t.text = String.Format("Score {0:0.}%\nLevel Unlocked!", score, leveled);
 			play_effect(SoundClips.Levelup, 1.0f);
 			save_misc();
@@ -608,7 +607,7 @@ My.log("levels {0}",misc.level[0],misc.level[1],misc.level[2],misc.level[3]);
 			repeat.text = "";
 		}
 
-		fasttitle.text = modes[get_level(gmode)];;
+		fasttitle.text = modes[get_level(gmode)];
 
 		twobutton.text = "Two Semitones";
 		// At level 0 of the fast mode the second choice is four semitones, matching but_two
@@ -750,8 +749,7 @@ My.log("levels {0}",misc.level[0],misc.level[1],misc.level[2],misc.level[3]);
 
 	public int get_level(GameMode gmode)
 	{
-		int level = misc.level[(int) gmode];
-		return level;
+		return misc.level[(int) gmode];
 	}
 
 	public void set_level(GameMode gmode, int lvl)
@@ -1105,8 +1103,8 @@ My.log("levels {0}",misc.level[0],misc.level[1],misc.level[2],misc.level[3]);
 			total_score = 0;
 
 
-		// Mode 0 does not highlight the first note; every other mode does.
-		if ( (int) gmode == 0) {
+		// Perfect pitch does not highlight the first note; every other mode does.
+		if ( gmode == GameMode.Single) {
 			show_first = false;
 		}
 
@@ -1280,7 +1278,7 @@ My.log("levels {0}",misc.level[0],misc.level[1],misc.level[2],misc.level[3]);
 		}
 
 		fastscore.text = String.Format("Score {0}/{1} {2:0.0}%", fast_total, fast_n, 100.0f*fast_total/fast_n);
-		fastupto.text = String.Format("{0}/{1}", fast_n, 8);;
+		fastupto.text = String.Format("{0}/{1}", fast_n, 8);
 
 		// save
 		learner.savegap = 0;
