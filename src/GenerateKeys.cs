@@ -27,8 +27,8 @@ public class GenerateKeys : MonoBehaviour
 
         for (int i = -1; i < maxkey; i++)
         {
-            int yyy = 0;
-            int xxx = 0;
+            int yoffset = 0;
+            int xoffset = 0;
 
             // Adding 12 keeps the index at 11 when i = -1, because C# % can return a negative
             // result.
@@ -39,7 +39,7 @@ public class GenerateKeys : MonoBehaviour
 
                 key.transform.SetParent(transform);
                 key.transform.localScale = new Vector3(1 * scale, 1, 1);
-                key.transform.SetLocalPositionAndRotation(new Vector3(xpos + xxx, yyy, 0), Quaternion.identity);
+                key.transform.SetLocalPositionAndRotation(new Vector3(xpos + xoffset, yoffset, 0), Quaternion.identity);
 
 
                 KeyPress kp = key.transform.GetComponent<KeyPress>();
@@ -62,14 +62,14 @@ public class GenerateKeys : MonoBehaviour
 
         for (int i = -1; i < maxkey; i++)
         {
-            int yyy = 0;
-            float xxx = 0;
+            int yoffset = 0;
+            float xoffset = 0;
             GameObject key;
 
             if (issharp[(i + 12) % 12])
             {
-                xxx = 50 * scale;
-                yyy = 90 ;
+                xoffset = 50 * scale;
+                yoffset = 90 ;
                 key = Instantiate(blackkey) as GameObject;
             }
             else
@@ -83,11 +83,11 @@ public class GenerateKeys : MonoBehaviour
             float rr = tx.rect.width;
 
             // (int)0.9f is 0, so this offset is always zero as the code stands.
-            xxx -= (int)scale * rr / 2;
+            xoffset -= (int)scale * rr / 2;
             key.transform.parent = transform;
             key.transform.localScale = new Vector3(1 * scale, 1, 1);
 
-            key.transform.SetLocalPositionAndRotation(new Vector3(xpos + xxx, yyy, 0), Quaternion.identity);
+            key.transform.SetLocalPositionAndRotation(new Vector3(xpos + xoffset, yoffset, 0), Quaternion.identity);
             KeyPress kp = key.transform.GetComponent<KeyPress>();
             kp.key = i + 48;
             kp.issharp = true;
