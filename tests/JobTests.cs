@@ -8,7 +8,7 @@ public class JobTests
     {
         var game = new Game();
         string screen = game.Do("show");
-        Assert.Equal(4, screen.Split("Lvl 0 - 0%").Length - 1);
+        Assert.Equal(4, Game.Count(screen, "Lvl 0 - 0%"));
         Assert.Equal(Enumerable.Range(47, 33), Game.Keys(screen));
         Assert.Contains("WhiteKey(Clone) 60: sprite WhiteKey\nlabel: C\n", screen);
         Assert.True(File.Exists(Path.Combine(game.dir, "midi.txt")));
